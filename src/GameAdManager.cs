@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Decides when to show interstitials: at most once per 90 seconds unless more than three attempts
