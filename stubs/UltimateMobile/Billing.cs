@@ -39,6 +39,7 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager>
 
     public void Purchase(string productId)
     {
+        Console.WriteLine("[store] " + productId + " is not paid");
         OnPurchaseFlowFinishedAction(new UM_PurchaseResult { isSuccess = false, product = GetProductById(productId) });
     }
 
