@@ -102,6 +102,7 @@ public class Data
 		_sessionTime = 0;
 		_sessionScore = 0;
 		_sessionDeathes = 0;
+		_sessionCoins = 0;
 		StartTimeTracking();
 	}
 

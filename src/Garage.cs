@@ -162,9 +162,12 @@ public class Garage : MonoBehaviour
         }
         MNP.HidePreloader();
         // Ownership is reread from the store rather than set from the result, and the car is
-        // selected even on failure.
+        // selected only if it is now owned.
         UpdateCarStates();
-        SelectCar(BuyCarInAppIndex);
+        if (PlayerCars[BuyCarInAppIndex].IsBought)
+        {
+            SelectCar(BuyCarInAppIndex);
+        }
     }
 
     public int GetIndex(int index)

@@ -41,6 +41,23 @@ public class RuleTests
     }
 
     [Fact]
+    public void Data_ASessionAfterAResumeCountsOnlyItsOwnCoins()
+    {
+        Load();
+        Race();
+        Game.Coins = 3;
+        Crash();
+        EngineHost.SendPause(true);
+        EngineHost.SendPause(false);
+        Race("UI/GameOver/VehicleSelection/Replay");
+        Game.Coins = 2;
+        Crash();
+        EngineHost.SendPause(true);
+        var coins = GoogleAnalytics.Client.Hits.Where(h => h.Category == "Session" && h.Action == "Coins").Select(h => h.Value);
+        Assert.Equal(new[] { 3, 2 }, coins);
+    }
+
+    [Fact]
     public void Ads_MoreThanThreeStartsShowTheMainNetworkThenTheNextWhenItHasNoMore()
     {
         Start();
@@ -132,6 +149,27 @@ public class RuleTests
         garage.BuyCar(1);
         Assert.True(new Data().IsCarBought(1));
         Assert.Equal(50, Game.Data.TotalCoins);
+    }
+
+    [Fact]
+    public void Garage_AnInAppCarIsChosenOnlyOnceTheStoreSoldIt()
+    {
+        Load();
+        Race();
+        Crash();
+        for (int i = 0; i < 3; i++)
+        {
+            Click("UI/GameOver/VehicleSelection/Next");
+        }
+        Click("UI/GameOver/VehicleSelection/BuyInApp");
+        Assert.Equal(0, Find<Garage>("Garage").SelectedCar);
+        Assert.Equal(0, new Data().SelectedCar);
+        Assert.Equal("car_player_1", Find<tk2dSprite>("Player").CurrentSprite.name);
+
+        UM_InAppPurchaseManager.instance.MarkPurchased("car_gold");
+        Click("UI/GameOver/VehicleSelection/BuyInApp");
+        Assert.Equal(3, Find<Garage>("Garage").SelectedCar);
+        Assert.Equal(3, new Data().SelectedCar);
     }
 
     [Fact]
