@@ -6,11 +6,8 @@ public static class GoogleAnalytics
 {
     public static readonly GoogleAnalyticsClient Client = new GoogleAnalyticsClient();
 
-    public static bool IsTracking { get; private set; }
-
     public static void StartTracking()
     {
-        IsTracking = true;
     }
 }
 

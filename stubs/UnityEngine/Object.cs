@@ -275,7 +275,6 @@ namespace UnityEngine
         internal readonly MonoBehaviour Owner;
         internal readonly IEnumerator Routine;
         internal bool AtEndOfFrame;
-        internal bool Done;
         internal int Frame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -287,12 +286,12 @@ namespace UnityEngine
         internal void Step()
         {
             Frame = EngineHost.FrameCount;
-            Done = !Routine.MoveNext();
-            AtEndOfFrame = !Done && Routine.Current is WaitForEndOfFrame;
-            if (Done)
+            if (!Routine.MoveNext())
             {
                 EngineHost.Coroutines.Remove(this);
+                return;
             }
+            AtEndOfFrame = Routine.Current is WaitForEndOfFrame;
         }
     }
 
