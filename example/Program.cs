@@ -134,8 +134,9 @@ public static class Program
             + (OnScreen(car) ? ", previewed: " + car.GetComponent<tk2dSprite>().CurrentSprite.name : ""));
         if (player.gameObject.activeInHierarchy)
         {
-            float x = player.position.x;
-            Console.WriteLine("  lane: " + Mathf.Clamp(Mathf.RoundToInt((x + 6) / Player.LineWidth), 0, 3) + " (x " + x.ToString("0.0", CultureInfo.InvariantCulture) + ")");
+            float lane = (player.position.x + 6) / Player.LineWidth;
+            Console.WriteLine("  lane: " + (Math.Abs(lane - Mathf.RoundToInt(lane)) < 0.1f ? Mathf.RoundToInt(lane).ToString() : "between lanes")
+                + " (x " + player.position.x.ToString("0.0", CultureInfo.InvariantCulture) + ")");
         }
     }
 
