@@ -31,10 +31,11 @@ public static class Program
         var words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
         string arg = words.Length > 1 ? words[1].Trim() : "";
         float seconds;
-        MNDialogResult answer;
-        if (words[0] == "click" && Item(root, arg) != null)
+        var item = words[0] == "click" ? Item(root, arg) : null;
+        int answer = Array.IndexOf(Enum.GetNames(typeof(MNDialogResult)), arg.ToUpperInvariant());
+        if (item != null)
         {
-            Item(root, arg).Click();
+            item.Click();
             EngineHost.Frame();
         }
         else if (words[0] == "click")
@@ -58,9 +59,9 @@ public static class Program
         {
             EngineHost.SendPause(words[0] == "pause");
         }
-        else if (words[0] == "rate" && MobileNativeRateUs.Open != null && Enum.TryParse(arg.ToUpperInvariant(), out answer))
+        else if (words[0] == "rate" && MobileNativeRateUs.Open != null && answer >= 0)
         {
-            MobileNativeRateUs.Open.Answer(answer);
+            MobileNativeRateUs.Open.Answer((MNDialogResult)answer);
         }
         else
         {
