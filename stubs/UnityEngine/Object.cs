@@ -152,7 +152,7 @@ namespace UnityEngine
                 var copy = (Component)Activator.CreateInstance(component.GetType());
                 foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    if (!field.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(field.FieldType))
+                    if (!field.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(field.FieldType))
                     {
                         field.SetValue(copy, field.GetValue(component));
                     }
