@@ -77,7 +77,8 @@ public static class Program
         return node == null ? null : node.GetComponent<tk2dUIItem>();
     }
 
-    // Menus on screen, the texts and buttons shown there, the cup, the cars and the lane.
+    // Menus on screen, the texts and buttons shown there, the Giftiz button, the cup, the cars, the lane
+    // and the cars and coins on the road, nearest first.
     private static void Show(GameObject root)
     {
         var ui = root.transform.Find("UI");
@@ -125,6 +126,11 @@ public static class Program
         }
         Console.WriteLine("  buttons: " + string.Join(" ", buttons));
 
+        if (OnScreen(ui.Find("Main")))
+        {
+            var giftiz = ui.Find("Main/Giftiz/Sprite").gameObject;
+            Console.WriteLine("  giftiz: " + (giftiz.activeSelf ? giftiz.GetComponent<tk2dSprite>().CurrentSprite.name : "hidden"));
+        }
         var cup = ui.Find("GameOver/ScoreBoard/Cup");
         if (OnScreen(cup))
         {
@@ -138,6 +144,20 @@ public static class Program
             float lane = (player.position.x + 6) / Player.LineWidth;
             Console.WriteLine("  lane: " + (Math.Abs(lane - Mathf.RoundToInt(lane)) < 0.1f ? Mathf.RoundToInt(lane).ToString() : "between lanes")
                 + " (x " + player.position.x.ToString("0.0", CultureInfo.InvariantCulture) + ")");
+
+            var things = new List<Component>(root.transform.Find("Traffic").GetComponentsInChildren<Obstacle>(false));
+            things.AddRange(root.transform.Find("Coins").GetComponentsInChildren<Coin>(false));
+            things.RemoveAll(thing => !OnScreen(thing.transform));
+            things.Sort((a, b) => Math.Abs(a.transform.position.y).CompareTo(Math.Abs(b.transform.position.y)));
+            var road = new List<string>();
+            foreach (var thing in things)
+            {
+                var obstacle = thing as Obstacle;
+                var p = thing.transform.position;
+                road.Add((obstacle == null ? "coin " : "car ") + Mathf.RoundToInt((p.x + 6) / Player.LineWidth) + " y " + Mathf.RoundToInt(p.y)
+                    + (obstacle == null ? "" : obstacle.Speed < 0 ? " down" : " up"));
+            }
+            Console.WriteLine("  road: " + string.Join(", ", road));
         }
     }
 
