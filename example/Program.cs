@@ -141,7 +141,7 @@ public static class Program
             + (OnScreen(car) ? ", previewed: " + car.GetComponent<tk2dSprite>().CurrentSprite.name : ""));
         if (player.gameObject.activeInHierarchy)
         {
-            float lane = (player.position.x + 6) / Player.LineWidth;
+            float lane = Lane(player.position.x);
             Console.WriteLine("  lane: " + (Math.Abs(lane - Mathf.RoundToInt(lane)) < 0.1f ? Mathf.RoundToInt(lane).ToString() : "between lanes")
                 + " (x " + player.position.x.ToString("0.0", CultureInfo.InvariantCulture) + ")");
 
@@ -154,11 +154,17 @@ public static class Program
             {
                 var obstacle = thing as Obstacle;
                 var p = thing.transform.position;
-                road.Add((obstacle == null ? "coin " : "car ") + Mathf.RoundToInt((p.x + 6) / Player.LineWidth) + " y " + Mathf.RoundToInt(p.y)
+                road.Add((obstacle == null ? "coin " : "car ") + Mathf.RoundToInt(Lane(p.x)) + " y " + Mathf.RoundToInt(p.y)
                     + (obstacle == null ? "" : obstacle.Speed < 0 ? " down" : " up"));
             }
             Console.WriteLine("  road: " + string.Join(", ", road));
         }
+    }
+
+    // Lanes 0 to 3 from the left, their centers at x -6, -2, 2 and 6.
+    private static float Lane(float x)
+    {
+        return (x + 6) / Player.LineWidth;
     }
 
     private static bool OnScreen(Transform node)
