@@ -218,6 +218,7 @@ public class Data
 		// Adds time since the last StartTimeTracking, so each pause or quit counts its slice only
 		// once.
 		float time = Time.realtimeSinceStartup - _startTime;
+		StartTimeTracking();
 		_sessionTime += time;
 		_summaryTime += time;
 

@@ -118,19 +118,16 @@ public class Garage : MonoBehaviour
         // Remembered for the purchase callback, which gets no car index.
         BuyCarInAppIndex = index;
 
-		// Both handlers remove themselves when either one fires, so each purchase subscribes
-		// again.
+		// Both handlers are removed when the flow ends, so each purchase subscribes again.
 		UM_InAppPurchaseManager.OnBillingConnectFinishedAction += OnBillingConnect;
 		UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction += BuyCarInAppFinished;
 
         if (!UM_InAppPurchaseManager.instance.IsPurchasingAvailable)
         {
-			// Tries to connect billing first; if that isn't ready right away, no purchase starts
-			// here.
+			// Connects billing first; the purchase starts once it is connected.
 			UM_InAppPurchaseManager.instance.Init();
         }
-
-        if (UM_InAppPurchaseManager.instance.IsPurchasingAvailable)
+        else
         {
 			UM_InAppPurchaseManager.instance.Purchase(PlayerCars[index].InAppId);
         }
@@ -139,10 +136,14 @@ public class Garage : MonoBehaviour
 	private void OnBillingConnect(UM_BillingConnectionResult result)
 	{
 		UM_InAppPurchaseManager.OnBillingConnectFinishedAction -= OnBillingConnect;
-        UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction -= BuyCarInAppFinished;
         if (!result.isSuccess)
         {
+            UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction -= BuyCarInAppFinished;
             MNP.HidePreloader();
+        }
+        else
+        {
+            UM_InAppPurchaseManager.instance.Purchase(PlayerCars[BuyCarInAppIndex].InAppId);
         }
 	}
 

@@ -16,6 +16,7 @@ public static class MD5Wrapper
 		var bytes = ue.GetBytes(strToEncrypt);
 		var md5 = new MD5CryptoServiceProvider();
 		var hashBytes = md5.ComputeHash(bytes);
+		md5.Clear();
 		
 		var hashString = string.Empty;
 		

@@ -89,7 +89,7 @@ public class ObstacleGenerator : MonoBehaviour
 
         while (_obstacles.Count > 0)
         {
-            Destroy(_obstacles[0].gameObject);
+            DestroyObstacle(_obstacles[0]);
             _obstacles.RemoveAt(0);
         }
         _coinGenerator.Clear();

@@ -244,8 +244,7 @@ public class UI : MonoBehaviour
   {
     AnalyticsManager.TrackButton("RemoveAds");
 
-    // Both handlers unsubscribe each other when either fires, so one click leaves no handler
-    // behind after the flow ends.
+    // Both handlers are removed when the flow ends, so one click leaves no handler behind.
     UM_InAppPurchaseManager.OnBillingConnectFinishedAction += OnBillingConnect;
     UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction += RemoveAdsFinished;
 
@@ -253,8 +252,7 @@ public class UI : MonoBehaviour
     {
       UM_InAppPurchaseManager.instance.Init();
     }
-
-    if (UM_InAppPurchaseManager.instance.IsPurchasingAvailable)
+    else
     {
       UM_InAppPurchaseManager.instance.Purchase("RemoveAds");
     }
@@ -263,13 +261,17 @@ public class UI : MonoBehaviour
   private void OnBillingConnect(UM_BillingConnectionResult result)
   {
     UM_InAppPurchaseManager.OnBillingConnectFinishedAction -= OnBillingConnect;
-    UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction -= RemoveAdsFinished;
 
     if (!result.isSuccess)
     {
+      UM_InAppPurchaseManager.OnPurchaseFlowFinishedAction -= RemoveAdsFinished;
       // The preloader is hidden here only on a failed connect; on success RemoveAdsFinished hides
       // it.
       MNP.HidePreloader();
+    }
+    else
+    {
+      UM_InAppPurchaseManager.instance.Purchase("RemoveAds");
     }
   }
 
