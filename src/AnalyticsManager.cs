@@ -10,8 +10,8 @@ public static class AnalyticsManager
 
     public static void TrackRace(int score, int coins, float time, string vehicleSpriteName)
     {
-        GA.API.Design.NewEvent("Race:Score", (float)score);
-        GA.API.Design.NewEvent("Race:Coins", (float)coins);
+        GA.API.Design.NewEvent("Race:Score", score);
+        GA.API.Design.NewEvent("Race:Coins", coins);
         GA.API.Design.NewEvent("Race:Time", time);
         GA.API.Design.NewEvent("Race:Car:" + vehicleSpriteName);
 
@@ -23,9 +23,9 @@ public static class AnalyticsManager
 
     public static void TrackSession(int score, int coins, int deathes, float time)
     {
-        GA.API.Design.NewEvent("Session:Score", (float)score);
-        GA.API.Design.NewEvent("Session:Coins", (float)coins);
-        GA.API.Design.NewEvent("Session:Deathes", (float)deathes);
+        GA.API.Design.NewEvent("Session:Score", score);
+        GA.API.Design.NewEvent("Session:Coins", coins);
+        GA.API.Design.NewEvent("Session:Deathes", deathes);
         GA.API.Design.NewEvent("Session:Time", time);
 
         GoogleAnalytics.Client.SendEventHit("Session", "Score", string.Empty, score);
