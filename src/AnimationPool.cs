@@ -90,7 +90,7 @@ public class AnimationPool : MonoBehaviour
         int count = _allAnimations.Count;
         // Moves every instance, idle ones included, down by 24 units per second. At 60 fps that is
         // 0.4 per frame. Idle ones are placed again when spawned.
-        float dif = -24f * Time.deltaTime;
+        float dif = -ScrollingRoad.Speed * Time.deltaTime;
         
         for (int i = 0; i < count; i++)
         {

@@ -59,7 +59,7 @@ public class CoinGenerator : MonoBehaviour {
 		// Converts a distance on the obstacle's scale into the time until it arrives, then into
 		// coin-space distance at 24 units per second.
 		float time = yPos/speed;
-		yPos = time*(-24);
+		yPos = time*(-ScrollingRoad.Speed);
 		int startPos = Random.Range(0, _lineCount);
 
 		for (int i = 0; i < 10; i++)
@@ -76,7 +76,7 @@ public class CoinGenerator : MonoBehaviour {
 	public void SpawnCoinsBlock(int line, float yPos, float speed)
 	{
 		float time = yPos/speed;
-		yPos = time*(-24);
+		yPos = time*(-ScrollingRoad.Speed);
 		// With Step 4 this gives 4 coins, one per Step along the line.
 		int coinsCount = Mathf.RoundToInt(Step/2)*2;
 
@@ -89,7 +89,7 @@ public class CoinGenerator : MonoBehaviour {
 	public void SpawnCoinsInterBlock(int start, int end, float yPos, float speed)
 	{
 		float time = yPos/speed;
-		yPos = time*(-24);
+		yPos = time*(-ScrollingRoad.Speed);
 		int coinsCount = Mathf.RoundToInt(Step/2)*2;
 		float startX = LineToXPos(start);
 		float endX = LineToXPos(end);
@@ -106,7 +106,7 @@ public class CoinGenerator : MonoBehaviour {
 	{
 		for (int i = 0; i < _coins.Count; i++)
 		{
-			_coins[i].Transform.position -= Vector3.up*Time.deltaTime*24;
+			_coins[i].Transform.position -= Vector3.up*Time.deltaTime*ScrollingRoad.Speed;
 
 			// Coins are shown only once they scroll below y 40.
 			if (_coins[i].Transform.position.y < 40)

@@ -175,8 +175,7 @@ public class Player : MonoBehaviour
         _crashed = true;
         _tweener.Kill();
         // Slides the wrecked car down 40 units at road speed 24, taking about 1.67 s.
-        float speed = -24;
-        float time = 40 / -speed;
+        float time = 40 / ScrollingRoad.Speed;
         _tweener = _transform.DOMoveY(-40, time).
                SetEase(Ease.Linear);
         _bangPool.SpawnCrashBang(_transform.position - Vector3.forward * 2);
