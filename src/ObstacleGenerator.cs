@@ -67,16 +67,15 @@ public class ObstacleGenerator : MonoBehaviour
     {
         List<Obstacle> list = new List<Obstacle>(100);
 
-        var prefabs = ObstaclePrefabs;
-        foreach (var item1 in prefabs)
+        foreach (var prefab in ObstaclePrefabs)
         {
-            for (int item = 0; item < 30; item++)
+            for (int i = 0; i < 30; i++)
             {
-                list.Add(GetObstacle(item1));
+                list.Add(GetObstacle(prefab));
             }
-            foreach (var item2 in list)
+            foreach (var obstacle in list)
             {
-                DestroyObstacle(item2);
+                DestroyObstacle(obstacle);
             }
 
             list.Clear();
@@ -213,10 +212,9 @@ public class ObstacleGenerator : MonoBehaviour
                     newPos = _lineCount-1;
                 }
             }
-            // Names are swapped: max holds the smaller index and min the larger, so the later test
-            // keeps lines between the old and new positions free.
-            int max = Mathf.Min(lastPosision, newPos);
-            int min = Mathf.Max(lastPosision, newPos);
+            // The lines from min to max, between the old and new positions, are kept free below.
+            int min = Mathf.Min(lastPosision, newPos);
+            int max = Mathf.Max(lastPosision, newPos);
 
             for (int j = 0; j < _lineCount; j++)
             {
@@ -244,7 +242,7 @@ public class ObstacleGenerator : MonoBehaviour
             {
                 for (int j = 0; j < _lineCount; j++)
                 {
-                    if (j <= min && j >= max)
+                    if (j >= min && j <= max)
                     {
                         continue;
                     }
