@@ -140,9 +140,9 @@ public class Player : MonoBehaviour
     private void LeftBorderCrash()
     {
         _audioManager.PlayBorderBang();
-        Vector3 localPosition = _transform.position;
-        localPosition.x -= 0.875f;
-        _bangPool.SpawnBorderBang(localPosition - Vector3.forward * 2);
+        Vector3 position = _transform.position;
+        position.x -= 0.875f;
+        _bangPool.SpawnBorderBang(position - Vector3.forward * 2);
 
         _line = 0;
         // The bounce back is three times faster than a normal switch.
@@ -152,9 +152,9 @@ public class Player : MonoBehaviour
     private void RightBorderCrash()
     {
         _audioManager.PlayBorderBang();
-        Vector3 localPosition = _transform.position;
-        localPosition.x += 0.875f;
-        _bangPool.SpawnBorderBang(localPosition - Vector3.forward );
+        Vector3 position = _transform.position;
+        position.x += 0.875f;
+        _bangPool.SpawnBorderBang(position - Vector3.forward );
 
         _line = (_lineCount - 1);
         SwitchLine(time: 0.5f / 3f);
